@@ -98,8 +98,9 @@ public class AppVersion : MonoBehaviour
 
     private void LoadGame()
     {
-        // With no group assigned, Release stays on the launcher scene.
-        if(ABTest.GetGroup() == ABTest.Group.None)
+        // GetGroup never returns Unassigned, so Release always loads the game; the call also creates
+        // the analytics objects.
+        if(ABTest.GetGroup() == ABTest.Group.Unassigned)
             return;
             
         SceneManager.LoadScene("Main");

@@ -89,7 +89,7 @@ public class CustomAnalytics : Singleton<CustomAnalytics>, Kernel.INewGame, Kern
 		else
 		{
 			GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Game Played:Challenge:" + Kernel.i.GetChallenge().saveID);
-			if (type == Kernel.GameOverType.Completed)
+			if (type == Kernel.GameOverType.Success)
 				GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Complete, Kernel.i.GetChallenge().saveID);
 			else
 				GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Fail, Kernel.i.GetChallenge().saveID);

@@ -83,7 +83,7 @@ public class GameCamera : Singleton<GameCamera>, Kernel.INewGame, Kernel.IGameOv
     public void OnGameOver(Kernel.GameOverType type)
     {
         // GreyScale is optional, so a missing component is skipped.
-        if (type != Kernel.GameOverType.Normal && greyscale != null)
+        if (type != Kernel.GameOverType.Success && greyscale != null)
             greyscale.Enable();
 
         // Coasting speed is the mean of up to the last 10 frame velocities. With an empty queue it
@@ -348,6 +348,15 @@ public class GameCamera : Singleton<GameCamera>, Kernel.INewGame, Kernel.IGameOv
         // Snaps back to the ball so play resumes from the ball and not from where coasting
         // stopped.
         transform.position = new Vector3(Dunky.i.GetPosition() + BALL_OFFSET, transform.position.y, transform.position.z);
+    }
+
+    /// <summary>
+    /// The premium path of another version lands on this version's: the banner goes and the view
+    /// returns to full height.
+    /// </summary>
+    public void SetPremium()
+    {
+        Ads.i.BecomePremium();
     }
 
     public void SyncBanner(float height)

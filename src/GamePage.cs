@@ -86,7 +86,7 @@ Kernel.IPassHoop, Kernel.IPause, Kernel.IUnpause, Kernel.IGameOver, Kernel.ICont
     {
         
         var swishString = LanguageParser.GetTraduction("swish!");
-        if (DebugPage.isBlackAndYellow)
+        if (UADesignChanges.isBlackAndYellow)
         {
             if (swish == 2)
             {

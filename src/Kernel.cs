@@ -23,6 +23,8 @@ public class Kernel : Singleton<Kernel>
         Success = 0,
         CanContinue = 1,
         Fail = 2,
+        SkipOver = 3,
+        NEW_GAME = 4,
     }
     
     /// <summary>

@@ -16,7 +16,7 @@ public class ShareSkinButton : SingletonButton<ShareSkinButton> {
 		yield return new WaitForEndOfFrame();
 
 		try {
-			MobileNativeShare.ShareScreenshot("screenshot", $"{Translator.Translate("Hey! I just unlocked this new skin on Flappy Dunk! Try to get it, too!")} {App.GetStoreLink()}", "Flappy Dunk");
+			MobileNativeShare.ShareScreenshot("screenshot", $"{LanguageParser.GetTraduction("Hey! I just unlocked this new skin on Flappy Dunk! Try to get it, too!")} {Share.i.GetStoreLink()}", "Flappy Dunk");
 		}
 		catch {
 

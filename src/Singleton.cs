@@ -16,4 +16,8 @@ public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T>
 		// one.
 		i = (T) this;
 	}
+
+	protected virtual void Awake()
+	{
+	}
 }
