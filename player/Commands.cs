@@ -148,24 +148,32 @@ public static class Commands
         }
     }
 
+    /// <summary>A button's line holds its own children's texts and images.</summary>
     private static void PrintContents(Transform parent, string indent)
     {
         for (int i = 0; i < parent.childCount; i++)
         {
             Transform t = parent.GetChild(i);
-            if (!t.gameObject.activeInHierarchy) continue;
             var group = t.GetComponent<CanvasGroup>();
-            if (group != null && group.alpha <= 0f) continue;
+            if (!t.gameObject.activeInHierarchy || (group != null && group.alpha <= 0f)) continue;
+            bool button = t.GetComponent<Button>() != null;
             var parts = new List<string>();
-            if (t.GetComponent<Button>() != null) parts.Add("button");
-            var text = t.GetComponent<Text>();
-            if (text != null && text.enabled && text.text.Length > 0) parts.Add($"\"{text.text.Replace("\n", "\\n")}\"");
-            var image = t.GetComponent<Image>();
-            if (image != null && image.enabled && image.sprite != null && t.GetComponent<Button>() == null)
-                parts.Add($"image \"{image.sprite.name}\"");
+            if (button) parts.Add("button");
+            Describe(t, parts, button);
+            if (button)
+                for (int c = 0; c < t.childCount; c++)
+                    if (t.GetChild(c).gameObject.activeInHierarchy) Describe(t.GetChild(c), parts, false);
             if (parts.Count > 0) Print($"{indent}{t.name}: {string.Join(" ", parts)}");
-            PrintContents(t, indent + "  ");
+            if (!button) PrintContents(t, indent + "  ");
         }
+    }
+
+    private static void Describe(Transform t, List<string> parts, bool isButton)
+    {
+        var text = t.GetComponent<Text>();
+        if (text != null && text.enabled && text.text.Length > 0) parts.Add($"\"{text.text.Replace("\n", "\\n")}\"");
+        var image = t.GetComponent<Image>();
+        if (!isButton && image != null && image.enabled && image.sprite != null) parts.Add($"<{image.sprite.name}>");
     }
 
     /// <summary>A page is a group of the interface that no other group holds.</summary>

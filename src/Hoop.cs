@@ -131,6 +131,7 @@ public abstract class Hoop<T> : RecyclableMonoBehaviour<T>, IHoop where T : Hoop
         // A hoop from the pool comes back whole, untilted and unlinked.
         front.enabled = true;
         back.enabled = true;
+        net.gameObject.SetActive(true);
         front.color = new Color(front.color.r, front.color.g, front.color.b, 1f);
         back.color = new Color(back.color.r, back.color.g, back.color.b, 1f);
         front.material.SetFloat("_DissolveRate", 0f);
@@ -151,6 +152,7 @@ public abstract class Hoop<T> : RecyclableMonoBehaviour<T>, IHoop where T : Hoop
         StopAllCoroutines();
         front.enabled = false;
         back.enabled = false;
+        net.gameObject.SetActive(false);
     }
 
     /// <summary>
