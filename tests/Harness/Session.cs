@@ -23,6 +23,30 @@ public sealed class Session
 
     public string Output => output.ToString();
 
+    public static string NewPrefsFile() => Path.Combine(Path.GetTempPath(), "player-test-" + System.Guid.NewGuid() + ".json");
+
+    /// <summary>The text of the named object, or null.</summary>
+    public static string Text(string name) => EngineHost.Objects.FirstOrDefault(g => g.name == name)?.GetComponent<UnityEngine.UI.Text>()?.text;
+
+    public static bool Shown(string page) =>
+        EngineHost.Objects.First(g => g.name == page && g.GetComponent<CanvasGroup>() != null).GetComponent<CanvasGroup>().alpha > 0f;
+
+    /// <summary>Keeps the ball at mid height until the run ends.</summary>
+    public void Cruise()
+    {
+        var body = Dunky.i.GetComponent<Rigidbody2D>();
+        for (int frame = 0; frame < 1200 && Kernel.i.GetState() == Kernel.State.Play; frame++)
+            Do(Dunky.i.transform.position.y < 0f && body.velocity.y < 0f ? "tap" : "wait 0.0167");
+    }
+
+    /// <summary>Lets the ball fall until the run is over.</summary>
+    public void Crash()
+    {
+        if (Kernel.i.GetState() == Kernel.State.WaitForStart) Do("tap");
+        for (int i = 0; i < 20 && Kernel.i.GetState() == Kernel.State.Play; i++) Do("wait 0.5");
+        Assert.Equal(Kernel.State.GameOver, Kernel.i.GetState());
+    }
+
     /// <summary>Runs commands and returns what they printed.</summary>
     public string Do(params string[] commands)
     {
