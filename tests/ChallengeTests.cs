@@ -22,6 +22,11 @@ public class ChallengeTests
         var session = new Session(prefs);
         Assert.Contains("Amount: \"0 / 14\"", session.Do("click Challenges", "screen"));
         session.Do("click 1");
+        // The description fades in over about a tenth of a second.
+        CanvasGroup description = GameObject.Find("ChallengeDescription").GetComponent<CanvasGroup>();
+        Assert.InRange(description.alpha, 0.1f, 0.2f);
+        session.Do("wait 0.1");
+        Assert.Equal(1f, description.alpha);
         Assert.Equal("CHALLENGE 1", Session.Text("ChallengeTitle"));
         Assert.Equal("Pass the three hoops.", Session.Text("Description"));
         Assert.Equal("START", Session.Text("PlayChallengeLabel"));

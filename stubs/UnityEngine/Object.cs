@@ -24,10 +24,8 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => name;
 
         public static Object Instantiate(Object original) => EngineHost.Instantiate(original);
         public static void Destroy(Object obj) => EngineHost.Destroy(obj, false);
@@ -122,7 +120,6 @@ namespace UnityEngine
         public override string name { get => owner.name; set => owner.name = value; }
 
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
     }
 
     public class Behaviour : Component

@@ -19,7 +19,7 @@ namespace UnityEngine
             var now = new HashSet<(Collider2D, Collider2D)>();
             foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>().Where(b => b.simulated))
             {
-                body.velocity = new Vector2(body.velocity.x + gravity.x * body.gravityScale * dt, body.velocity.y + gravity.y * body.gravityScale * dt);
+                body.velocity = new Vector2(body.velocity.x + gravity.x * dt, body.velocity.y + gravity.y * dt);
                 body.transform.position += new Vector3(body.velocity.x, body.velocity.y, 0f) * dt;
                 foreach (Collider2D own in colliders.Where(c => c.gameObject == body.gameObject))
                     foreach (Collider2D other in colliders.Where(c => c.gameObject != body.gameObject))
@@ -53,16 +53,14 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public float gravityScale { get; set; } = 1f;
         public bool simulated { get; set; } = true;
     }
 
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
 
-        internal Vector3 Center => transform.TransformPoint(offset);
+        internal Vector3 Center => transform.position;
 
         internal bool Overlaps(Collider2D other)
         {
@@ -101,7 +99,7 @@ namespace UnityEngine
         internal bool Touches(CircleCollider2D circle)
         {
             // The circle's centre in the box's frame, clamped onto the box, is the nearest point.
-            Vector3 local = transform.InverseTransformPoint(circle.Center) - (Vector3) offset;
+            Vector3 local = transform.InverseTransformPoint(circle.Center);
             Vector3 s = transform.lossyScale;
             Vector2 p = new Vector2(local.x * s.x, local.y * s.y), half = Half;
             float dx = p.x - Mathf.Clamp(p.x, -half.x, half.x), dy = p.y - Mathf.Clamp(p.y, -half.y, half.y);

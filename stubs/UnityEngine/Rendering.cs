@@ -23,11 +23,9 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         public Material(Shader shader) { }
-
-        internal Material(Material source) { values = new Dictionary<string, object>(source.values); }
 
         public void SetFloat(string name, float value) => values[name] = value;
         public void SetInt(string name, int value) => values[name] = value;
@@ -39,10 +37,9 @@ namespace UnityEngine
         private Material instance;
 
         public bool enabled { get; set; } = true;
-        public Material sharedMaterial { get; set; } = new Material((Shader) null);
 
         /// <summary>The renderer's own instance of its material, made on first use.</summary>
-        public Material material => instance ?? (instance = new Material(sharedMaterial));
+        public Material material => instance ?? (instance = new Material((Shader) null));
     }
 
     public class SpriteRenderer : Renderer
@@ -141,10 +138,8 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class Canvas : Behaviour

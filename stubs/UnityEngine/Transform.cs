@@ -54,7 +54,6 @@ namespace UnityEngine
         }
 
         public Vector3 right => Rotate(Vector3.right, WorldZ);
-        public Vector3 up => Rotate(Vector3.up, WorldZ);
 
         public Vector3 TransformPoint(Vector3 local) => position + Rotate(Vector3.Scale(lossyScale, local), WorldZ);
 
