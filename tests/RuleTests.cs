@@ -209,4 +209,40 @@ public class RuleTests
         Assert.Equal(Color.cyan, fill.color);
         Assert.Equal(Color.Lerp(new Color(0.8902f, 0.9137f, 0.3059f), new Color(0.4667f, 0.9137f, 0.3098f), 0.5f), ProgressionBar.SampleColor(0.75f));
     }
+
+    [Fact]
+    public void RimTouchesCountBouncesAndSpoilTheSwishAndReachingTheTriggerEndsTheRun() => Fresh.Run(HoopRules);
+
+    private static void HoopRules()
+    {
+        var session = new Session();
+        session.Do("click Play", "tap");
+        Transform ring = Session.Child(((Component) HoopSpawner.i.GetCurrentHoop()).transform, "Ring");
+        var body = Dunky.i.GetComponent<Rigidbody2D>();
+        // Twice onto the right rim, then down through the ring.
+        for (int touch = 0; touch < 2; touch++)
+        {
+            Dunky.i.transform.position = ring.TransformPoint(new Vector3(2f, 0.5f, 0f));
+            session.Do("wait 0.0167");
+            Dunky.i.transform.position = ring.TransformPoint(new Vector3(1.25f, 0.3f, 0f));
+            body.velocity = new Vector2(0f, 0f);
+            session.Do("wait 0.0167");
+        }
+        Assert.Equal(2, PlayerPrefs.GetInt("Best Bounces On Same Hoop"));
+        Dunky.i.transform.position = ring.TransformPoint(new Vector3(0f, 1f, 0f));
+        body.velocity = new Vector2(0f, -20f);
+        session.Do("wait 0.1");
+        Assert.Equal(1, Kernel.i.GetScore());
+
+        // The next hoop is missed: the ball passes its trigger above the ring.
+        Component next = (Component) HoopSpawner.i.GetCurrentHoop();
+        Dunky.i.transform.position = next.transform.position + new Vector3(-1f, 4f, 0f);
+        body.velocity = new Vector2(4f, 0f);
+        session.Do("wait 0.0167");
+        Dunky.i.transform.position = next.transform.position + new Vector3(3.5f, 4f, 0f);
+        session.Do("wait 0.0167");
+        Assert.Equal(Kernel.State.GameOver, Kernel.i.GetState());
+        session.Do("wait 0.1");
+        Assert.True(Session.Shown("SecondChance"));
+    }
 }
