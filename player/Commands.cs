@@ -173,7 +173,8 @@ public static class Commands
         var text = t.GetComponent<Text>();
         if (text != null && text.enabled && text.text.Length > 0) parts.Add($"\"{text.text.Replace("\n", "\\n")}\"");
         var image = t.GetComponent<Image>();
-        if (!isButton && image != null && image.enabled && image.sprite != null) parts.Add($"<{image.sprite.name}>");
+        if (!isButton && image != null && image.enabled && image.sprite != null)
+            parts.Add(image.fillAmount < 1f ? $"<{image.sprite.name} {Mathf.RoundToInt(image.fillAmount * 100f)}%>" : $"<{image.sprite.name}>");
     }
 
     /// <summary>A page is a group of the interface that no other group holds.</summary>
