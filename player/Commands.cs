@@ -33,9 +33,14 @@ public static class Commands
             case "wait" when float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds) && seconds >= 0:
                 EngineHost.Run(seconds);
                 break;
-            case "key" when Enum.TryParse(argument, out KeyCode key) && Enum.IsDefined(typeof(KeyCode), key):
-                EngineHost.PressKey(key);
-                EngineHost.Frame();
+            case "key" when argument != null:
+                if (Enum.TryParse(argument, out KeyCode key) && Enum.IsDefined(typeof(KeyCode), key))
+                {
+                    EngineHost.PressKey(key);
+                    EngineHost.Frame();
+                }
+                else
+                    Print($"error: the game reads no key '{argument}' (keys: {string.Join(", ", Enum.GetNames(typeof(KeyCode)))})");
                 break;
             case "offline":
                 EngineHost.Reachability = NetworkReachability.NotReachable;

@@ -32,6 +32,7 @@ public class SkinsPage : SubpagePage<SkinsPage>
     public override void Hide()
     {
         base.Hide();
+        SkinHowToUnlockPage.i.Hide();
 
         // The menu's skins button recounts what is new.
         if (MainMenuPage.i.IsVisible())

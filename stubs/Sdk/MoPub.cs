@@ -1,5 +1,5 @@
-// Stand-in for the MoPub ad SDK (an ad service): requests load when the device is online and fail
-// when it is not, a frame later as native callbacks arrive; shows raise the shown and dismissed events,
+// Stand-in for the MoPub ad SDK (an ad service): requests load when the device is online (an ad already
+// loaded is reported again, not loaded twice) and fail when it is not, a frame later as native callbacks arrive; shows raise the shown and dismissed events,
 // and a rewarded video pauses and resumes the app as the SDK's video screen does.
 using System;
 using System.Collections.Generic;
@@ -75,16 +75,13 @@ public static class MoPub
     {
         EngineHost.Post(() =>
         {
-            if (Online)
-            {
-                loaded.Add(adUnitId);
-                Debug.Log($"MoPub: {kind} loaded");
-                onLoaded(adUnitId);
-            }
-            else
+            if (!Online)
             {
                 onFailed("No connection.");
+                return;
             }
+            if (loaded.Add(adUnitId)) Debug.Log($"MoPub: {kind} loaded");
+            onLoaded(adUnitId);
         });
     }
 }
