@@ -77,7 +77,7 @@ public class RuleTests
     private static void Scores()
     {
         new Session();
-        var best = new Score("Best Score", "flappy_dunk");
+        var best = new Score("Best Score", "best_board");
         var last = new Score("Last Score");
         best.SetScore(40);
         best.SetScore(35);

@@ -19,12 +19,13 @@ public class ServiceTests
         Assert.False(GameServiceManager.IsInitialized());
         string shown = session.Do("click Leaderboard");
         Assert.Contains("Game services: signed in", shown);
-        Assert.Contains($"flappy_dunk {score}", shown);
+        // The best score's board comes first, then the streaks'.
+        Assert.Contains($" {score}, highest_hoop_streak ", shown);
 
         // Reported from now on, and only when higher.
         session.Do("click Play");
         session.Crash();
-        Assert.Contains("Game services: leaderboards flappy_dunk " + score, session.Do("click NoThanks", "click Leaderboard"));
+        Assert.Contains($" {score}, highest_hoop_streak ", session.Do("click NoThanks", "click Leaderboard"));
 
         session.Do("offline", "click Leaderboard");
         Assert.Equal("Server unreachable", MobileNativeAlert.Open.Single().Title);
