@@ -189,6 +189,6 @@ public class Skin : Multiton<Skin>, Kernel.IApplyProgression
     {
         lockMark.enabled = state == State.Locked;
         newMark.enabled = state == State.New;
-        selectedMark.enabled = PlayerPrefs.GetString("Selected " + type, defaults[(int) type]) == Name;
+        selectedMark.enabled = GetSelected(type) == this;
     }
 }
