@@ -20,7 +20,7 @@ public class ChallengeTests
     private static void CompleteChallenge(string prefs)
     {
         var session = new Session(prefs);
-        Assert.Contains("Amount: \"0 / 14\"", session.Do("click Challenges", "screen"));
+        Assert.Contains("Amount: \"0 / 102\"", session.Do("click Challenges", "screen"));
         session.Do("click 1");
         // The description fades in over about a tenth of a second.
         CanvasGroup description = GameObject.Find("ChallengeDescription").GetComponent<CanvasGroup>();
@@ -37,7 +37,7 @@ public class ChallengeTests
         session.Do("wait 3.5");
         Assert.True(Session.Shown("ChallengeDescription"));
         Assert.Equal("RETRY", Session.Text("PlayChallengeLabel"));
-        Assert.Equal("1 / 14", Session.Text("Amount"));
+        Assert.Equal("1 / 102", Session.Text("Amount"));
         Assert.True(Multiton<Challenge>.Get("Challenge 1").IsComplete());
         Assert.False(Multiton<Challenge>.Get("Challenge 1").IsMirrorComplete());
     }
@@ -46,7 +46,7 @@ public class ChallengeTests
     {
         var session = new Session(prefs);
         session.Do("click Challenges");
-        Assert.Equal("1 / 14", Session.Text("Amount"));
+        Assert.Equal("1 / 102", Session.Text("Amount"));
         Assert.Equal(1, Challenge.GetCompleteAmount());
     }
 
@@ -65,7 +65,7 @@ public class ChallengeTests
         Assert.Equal(Kernel.State.GameOver, Kernel.i.GetState());
         Assert.Equal(0, FinishLine.i.GetHoops());
         session.Do("wait 2.5");
-        Assert.Equal("0 / 14", Session.Text("Amount"));
+        Assert.Equal("0 / 102", Session.Text("Amount"));
     }
 
     [Fact]
@@ -85,7 +85,7 @@ public class ChallengeTests
         Challenge challenge = Multiton<Challenge>.Get("Challenge 1");
         Assert.True(challenge.IsMirrorComplete());
         Assert.False(challenge.IsComplete());
-        Assert.Equal("1 / 14", Session.Text("Amount"));
+        Assert.Equal("1 / 102", Session.Text("Amount"));
         Assert.True(challenge.transform.GetChild(1).GetComponent<UnityEngine.UI.Image>().enabled);
     }
 

@@ -128,6 +128,23 @@ public class RuleTests
     }
 
     [Fact]
+    public void TheFifteenthCompletedChallengeUnlocksTheBlueBall() => Fresh.Run(FifteenCompleted);
+
+    private static void FifteenCompleted()
+    {
+        new Session();
+        for (int id = 1; id <= 15; id++)
+        {
+            Assert.False(Unlocked("blue"));
+            Kernel.i.PlayChallenge(Multiton<Challenge>.Get("Challenge " + id));
+            Kernel.i.StartGame();
+            Kernel.i.GameOver(Kernel.GameOverType.Success);
+            Kernel.i.BackToMenu();
+        }
+        Assert.True(Unlocked("blue"));
+    }
+
+    [Fact]
     public void ChallengeParserReadsConditionsMirrorsSwitchesAndTriggers() => Fresh.Run(Parser);
 
     private static void Parser()
