@@ -6,7 +6,7 @@ using UnityEngine;
 /// ends a challenge.
 /// </summary>
 [RequireComponent(typeof(Rigidbody2D), typeof(CircleCollider2D))]
-// Notified first, so the ball is in place before the hoops and the camera look at it.
+// Notified before the hoops and the camera, so the ball is in place before they look at it.
 [Kernel.Priority(100)]
 public class Dunky : Singleton<Dunky>, Kernel.INewGame, Kernel.IStartGame, Kernel.IPassHoop, Kernel.IPause,
     Kernel.IUnpause, Kernel.IGameOver, Kernel.IContinue

@@ -351,8 +351,8 @@ public class GameCamera : Singleton<GameCamera>, Kernel.INewGame, Kernel.IGameOv
     }
 
     /// <summary>
-    /// The premium path of another version lands on this version's: the banner goes and the view
-    /// returns to full height.
+    /// For the no-ads popup's purchase (NoAdsPopupPage.SetPremium): makes the player premium, so the
+    /// banner goes and the view returns to full height.
     /// </summary>
     public void SetPremium()
     {

@@ -20,8 +20,6 @@ namespace UnityEngine.Purchasing
 
 public interface IPurchaseDelegate
 {
-    void OnInitializeSuccess();
-    void OnInitializeFailure(InitializationFailureReason reason);
     void OnPurchaseComplete(string productID);
     void OnPurchaseFailure(string productID, PurchaseFailureReason reason);
 }

@@ -22,8 +22,6 @@ namespace UnityEngine
         public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static SystemLanguage Language = SystemLanguage.English;
         public static int ScreenWidth = 1080, ScreenHeight = 1920;
-        public static float ScreenDpi = 320f;
-        public static string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string ActiveScene { get; private set; }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not Unity's code): 2D physics. Simulated bodies fall under
 // Physics2D.gravity; a collider of a body that starts to overlap another sends OnTriggerEnter2D (either
-// one a trigger) or OnCollisionEnter2D to the scripts of both objects. Overlaps are plain box and circle
-// tests; there is no collision response.
+// one a trigger) or OnCollisionEnter2D to the scripts of both objects. Overlaps are the ball's circle
+// against boxes; there is no collision response.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -35,8 +35,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    SendAll(own.gameObject, "OnCollisionEnter2D", new Collision2D(other));
-                    SendAll(other.gameObject, "OnCollisionEnter2D", new Collision2D(own));
+                    SendAll(own.gameObject, "OnCollisionEnter2D", new Collision2D());
+                    SendAll(other.gameObject, "OnCollisionEnter2D", new Collision2D());
                 }
             }
             contacts.Clear();
@@ -62,25 +62,8 @@ namespace UnityEngine
 
         internal Vector3 Center => transform.position;
 
-        internal bool Overlaps(Collider2D other)
-        {
-            if (this is CircleCollider2D a)
-            {
-                if (other is CircleCollider2D b)
-                {
-                    Vector3 d = a.Center - b.Center;
-                    float r = a.Radius + b.Radius;
-                    return d.x * d.x + d.y * d.y <= r * r;
-                }
-                return ((BoxCollider2D) other).Touches(a);
-            }
-            if (other is CircleCollider2D circle) return ((BoxCollider2D) this).Touches(circle);
-            var box = (BoxCollider2D) this;
-            var otherBox = (BoxCollider2D) other;
-            Vector3 c1 = box.Center, c2 = otherBox.Center;
-            Vector2 h1 = box.Half, h2 = otherBox.Half;
-            return Mathf.Abs(c1.x - c2.x) <= h1.x + h2.x && Mathf.Abs(c1.y - c2.y) <= h1.y + h2.y;
-        }
+        // The ball is the only body, a circle; every other collider is a box.
+        internal bool Overlaps(Collider2D other) => ((BoxCollider2D) other).Touches((CircleCollider2D) this);
     }
 
     public class BoxCollider2D : Collider2D
@@ -121,11 +104,5 @@ namespace UnityEngine
         }
     }
 
-    public class Collision2D
-    {
-        public Collider2D collider { get; }
-        public GameObject gameObject => collider.gameObject;
-
-        internal Collision2D(Collider2D collider) { this.collider = collider; }
-    }
+    public class Collision2D { }
 }

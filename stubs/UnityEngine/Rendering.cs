@@ -23,13 +23,11 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
         public Material(Shader shader) { }
 
-        public void SetFloat(string name, float value) => values[name] = value;
-        public void SetInt(string name, int value) => values[name] = value;
-        public void SetTexture(string name, Texture value) => values[name] = value;
+        public void SetFloat(string name, float value) { }
+        public void SetInt(string name, int value) { }
+        public void SetTexture(string name, Texture value) { }
     }
 
     public class Renderer : Component

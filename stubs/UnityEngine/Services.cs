@@ -47,7 +47,7 @@ namespace UnityEngine
     {
         public static int width => EngineHost.ScreenWidth;
         public static int height => EngineHost.ScreenHeight;
-        public static float dpi => EngineHost.ScreenDpi;
+        public static float dpi => 320f;
     }
 
     public static class Input
@@ -151,12 +151,14 @@ namespace UnityEngine
 
     public static class Resources
     {
+        private static readonly string resourcesFolder = Path.Combine(System.AppContext.BaseDirectory, "Resources");
+
         /// <summary>A prefab that player/ registers, else a text file of src/Resources as a TextAsset.</summary>
         public static Object Load(string path)
         {
             Object prefab = EngineHost.LoadPrefab(path);
             if (prefab != null) return prefab;
-            string folder = Path.GetDirectoryName(Path.Combine(EngineHost.ResourcesFolder, path));
+            string folder = Path.GetDirectoryName(Path.Combine(resourcesFolder, path));
             string found = Directory.Exists(folder)
                 ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault()
                 : null;
