@@ -105,6 +105,15 @@ public class RuleTests
         Assert.False(Unlocked("wingRed"));
     }
 
+    /// <summary>Plays a challenge and completes it, as its finish line does.</summary>
+    private static void CompleteChallenge(string id)
+    {
+        Kernel.i.PlayChallenge(Multiton<Challenge>.Get("Challenge " + id));
+        Kernel.i.StartGame();
+        Kernel.i.GameOver(Kernel.GameOverType.Success);
+        Kernel.i.BackToMenu();
+    }
+
     [Fact]
     public void ChallengesCompletedOneSixTwoSevenThreeInThatOrderUnlockTheBrain()
     {
@@ -117,10 +126,7 @@ public class RuleTests
         new Session();
         foreach (string id in order.Split(' '))
         {
-            Kernel.i.PlayChallenge(Multiton<Challenge>.Get("Challenge " + id));
-            Kernel.i.StartGame();
-            Kernel.i.GameOver(Kernel.GameOverType.Success);
-            Kernel.i.BackToMenu();
+            CompleteChallenge(id);
         }
         Assert.Equal(order == "1 6 2 7 3", Unlocked("brain"));
         Assert.Equal(5, Challenge.GetCompleteAmount());
@@ -136,10 +142,7 @@ public class RuleTests
         for (int id = 1; id <= 15; id++)
         {
             Assert.False(Unlocked("blue"));
-            Kernel.i.PlayChallenge(Multiton<Challenge>.Get("Challenge " + id));
-            Kernel.i.StartGame();
-            Kernel.i.GameOver(Kernel.GameOverType.Success);
-            Kernel.i.BackToMenu();
+            CompleteChallenge(id.ToString());
         }
         Assert.True(Unlocked("blue"));
     }
