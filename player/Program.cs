@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -59,8 +58,6 @@ public static class Program
 
     public static void Start(bool ua)
     {
-        // The device's number format, which the challenge file's decimals follow.
-        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Scenes.Register(ua);
         EngineHost.StartScene("Launcher");
         // The launcher hands over to the game at the end of its first frame; the next one starts it.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -82,17 +83,16 @@ public static class ChallengeParser
                         break;
                         
                     case "scrollSpeed":
-                        // float.Parse uses the current culture, so decimal separators in the file
-                        // must match the device locale.
-                        challenge.defaultScrollSpeed = float.Parse(variable.Attributes["value"].Value);
+                        // The file's decimals use a point whatever the device locale.
+                        challenge.defaultScrollSpeed = float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture);
                         break;
                         
                     case "gravity":
-                        challenge.defaultGravity = float.Parse(variable.Attributes["value"].Value);
+                        challenge.defaultGravity = float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture);
                         break;
                         
                     case "flapForce":
-                        challenge.defaultFlapForce = float.Parse(variable.Attributes["value"].Value);
+                        challenge.defaultFlapForce = float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture);
                         break;
                         
                     case "continue":
@@ -154,11 +154,11 @@ public static class ChallengeParser
                         }
                         break;
                     case "timeScale":
-                        challenge.defaultTimeScale = float.Parse(variable.Attributes["value"].Value);
+                        challenge.defaultTimeScale = float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture);
                         break;
                         
                     case "finishDistance":
-                        challenge.finishDistance = float.Parse(variable.Attributes["value"].Value);
+                        challenge.finishDistance = float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture);
                         break;
                         
                     case "hoop":
@@ -190,31 +190,31 @@ public static class ChallengeParser
             switch(var.Name)
             {
                 case "height":
-                    hoop.height = float.Parse(var.Attributes["value"].Value);
+                    hoop.height = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "angle":
-                    hoop.angle = float.Parse(var.Attributes["value"].Value);
+                    hoop.angle = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "width":
-                    hoop.width = float.Parse(var.Attributes["value"].Value);
+                    hoop.width = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "speed":
-                    hoop.speed = float.Parse(var.Attributes["value"].Value);
+                    hoop.speed = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "distance":
-                    hoop.distance = float.Parse(var.Attributes["value"].Value);
+                    hoop.distance = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "bound":
-                    hoop.bound = float.Parse(var.Attributes["value"].Value);
+                    hoop.bound = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "startPosition":
-                    hoop.startPosition = float.Parse(var.Attributes["value"].Value);
+                    hoop.startPosition = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "startDirection":
@@ -229,19 +229,19 @@ public static class ChallengeParser
                     // These four children do not set hoop fields. Each becomes a property change
                     // carried as a trigger on the hoop, and each element adds its own trigger even
                     // if repeated.
-                    hoop.AddTrigger(new ChallengeVolatileProperty("scrollSpeed", float.Parse(var.Attributes["value"].Value)));
+                    hoop.AddTrigger(new ChallengeVolatileProperty("scrollSpeed", float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture)));
                     break;
                     
                 case "gravity":
-                    hoop.AddTrigger(new ChallengeVolatileProperty("gravity", float.Parse(var.Attributes["value"].Value)));
+                    hoop.AddTrigger(new ChallengeVolatileProperty("gravity", float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture)));
                     break;
                     
                 case "flapForce":
-                    hoop.AddTrigger(new ChallengeVolatileProperty("flapForce", float.Parse(var.Attributes["value"].Value)));
+                    hoop.AddTrigger(new ChallengeVolatileProperty("flapForce", float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture)));
                     break;
                     
                 case "timeScale":
-                    hoop.AddTrigger(new ChallengeVolatileProperty("timeScale", float.Parse(var.Attributes["value"].Value)));
+                    hoop.AddTrigger(new ChallengeVolatileProperty("timeScale", float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture)));
                     break;
             }
         }

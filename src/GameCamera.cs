@@ -366,8 +366,9 @@ public class GameCamera : Singleton<GameCamera>, Kernel.INewGame, Kernel.IGameOv
             // Enlarges the view so the area left beside the banner shows the full 9.7 half-height.
             // Example: Screen.height 1920 and a 300 px banner give 9.7 * 1920 / 1620 ≈ 11.50.
             orthoSize = 9.7f * Screen.height / (Screen.height - height);
-            // Half the banner height in world units, negative so the camera sits lower and the
-            // spare band falls at the bottom of the screen.
+            SetOrthographicSize(orthoSize);
+            // Half the banner height in world units at the new size, negative so the camera sits
+            // lower and the spare band falls at the bottom of the screen.
             offset = -PixelUnitToWorldUnit(height * 0.5f);
         }
         else

@@ -138,7 +138,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
         // player earned earlier come back as already owned.
         CheckGamesPlayed(Singleton<Stats>.i.GetGamesPlayed(), true);
         CheckChallengesPlayed(Singleton<Stats>.i.GetChallengesPlayed(), true);
-        CheckHoopsPassedInEndless(Singleton<Stats>.i.GetTotalHoopsPassed(), true);
+        CheckHoopsPassedInEndless(Singleton<Stats>.i.GetTotalHoopsInEndless(), true);
         CheckCompletedChallenges(Challenge.GetCompleteAmount(), true);
         CheckMirrorCompletedChallenges(Challenge.GetMirrorCompleteAmount(), true);
         CheckDayStreak();

@@ -105,6 +105,8 @@ public class PurchaseTests
         // 50 dp at 320 dpi is 100 px of the 1920 px screen.
         Assert.Equal(9.7f * 1920f / 1820f, camera.orthographicSize, 3);
         Assert.True(camera.transform.position.y < 0f);
+        // The screen above the banner shows the full 9.7 half-height below the middle.
+        Assert.Equal(-9.7f, camera.ScreenToWorldPoint(new Vector3(0f, 100f, 0f)).y, 3);
 
         session.Do("click Play");
         session.Crash();

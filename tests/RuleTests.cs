@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -148,7 +149,14 @@ public class RuleTests
     }
 
     [Fact]
-    public void ChallengeParserReadsConditionsMirrorsSwitchesAndTriggers() => Fresh.Run(Parser);
+    public void ChallengeParserReadsConditionsMirrorsSwitchesAndTriggers()
+    {
+        // On a device whose numbers take a decimal comma, the file's decimal points still hold.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { Fresh.Run(Parser); }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
 
     private static void Parser()
     {

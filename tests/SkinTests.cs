@@ -58,6 +58,20 @@ public class SkinTests
     }
 
     [Fact]
+    public void AtStartTheEndlessHoopSkinsCountOnlyTheHoopsPassedInEndless()
+    {
+        string prefs = Session.NewPrefsFile();
+        System.IO.File.WriteAllText(prefs, "{\"Ints\":{\"Total Hoops Passed\":2000,\"Total Hoops In Endless\":999}}");
+        Fresh.Run(EndlessHoops, prefs);
+    }
+
+    private static void EndlessHoops(string prefs)
+    {
+        new Session(prefs);
+        Assert.Equal(Skin.State.Locked, Multiton<Skin>.Get("poolball").GetState());
+    }
+
+    [Fact]
     public void TriedSkinShowsUntilTheNextRunStarts() => Fresh.Run(TrySkin);
 
     private static void TrySkin()
