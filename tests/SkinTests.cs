@@ -58,15 +58,15 @@ public class SkinTests
     }
 
     [Fact]
-    public void AtStartTheEndlessHoopSkinsCountOnlyTheHoopsPassedInEndless()
-    {
-        string prefs = Session.NewPrefsFile();
-        System.IO.File.WriteAllText(prefs, "{\"Ints\":{\"Total Hoops Passed\":2000,\"Total Hoops In Endless\":999}}");
-        Fresh.Run(EndlessHoops, prefs);
-    }
+    public void AtStartTheEndlessHoopSkinsCountOnlyTheHoopsPassedInEndless() => Fresh.Run(EndlessHoops, Session.NewPrefsFile());
 
     private static void EndlessHoops(string prefs)
     {
+        // A save with 2000 hoops in all, 999 of them in endless.
+        PlayerPrefs.File = prefs;
+        PlayerPrefs.SetInt("Total Hoops Passed", 2000);
+        PlayerPrefs.SetInt("Total Hoops In Endless", 999);
+        PlayerPrefs.Save();
         new Session(prefs);
         Assert.Equal(Skin.State.Locked, Multiton<Skin>.Get("poolball").GetState());
     }
