@@ -8,6 +8,6 @@ public class BackgroundClick : MonoBehaviour, IPointerDownHandler, IEventSystemH
 	public void OnPointerDown(PointerEventData data)
 	{
 		// Assumes GamePage instance exists when a tap occurs.
-		Singleton<GamePage>.i.OnPointerDown(data);
+		GamePage.i.OnPointerDown(data);
 	}
 }

@@ -62,7 +62,7 @@ public static class ChallengeParser
                 // Keys are "Challenge 1", "Challenge 2", and so on, counted from 1. If Get throws
                 // for a key, that challenge is skipped but its number stays used, so the next one
                 // still gets the following key.
-                challenge = Multiton<Challenge>.Get("Challenge "+count);
+                challenge = Challenge.Get("Challenge "+count);
             }
             catch{
                 continue;

@@ -24,7 +24,7 @@ public class ChallengesPage : SubpagePage<ChallengesPage> {
 	private void SetProgression() {
 		int totalSubChallenges = 0;
 		int completedSubchallenges = 0;
-		foreach (Challenge challenge in Multiton<Challenge>.Enumerate()) {
+		foreach (Challenge challenge in Challenge.Enumerate()) {
 			// Each challenge counts twice, once for normal and once for mirrored, and each
 			// completed side adds one.
 			totalSubChallenges += 2;
@@ -89,7 +89,7 @@ public class ChallengesPage : SubpagePage<ChallengesPage> {
 	}
 
 	private void ApplyToggleMirror() {
-		foreach (Challenge challenge in Multiton<Challenge>.Enumerate()) {
+		foreach (Challenge challenge in Challenge.Enumerate()) {
 			challenge.ToggleMirror(mirror);
 		}
 

@@ -109,9 +109,9 @@ public class DunkyAnimation : Singleton<DunkyAnimation>, Kernel.INewGame, Kernel
         startRightWingPosition = rightWing.transform.localPosition;
 
         // Prewarm smoke & explosions
-        RecyclableMonoBehaviour<SmokePuff>.Get().transform.position = new Vector3(0, 1000, 0);
-        RecyclableMonoBehaviour<Explosion>.Get().transform.position = new Vector3(0, 1000, 0);
-        RecyclableMonoBehaviour<BigExplosion>.Get().transform.position = new Vector3(0, 1000, 0);
+        SmokePuff.Get().transform.position = new Vector3(0, 1000, 0);
+        Explosion.Get().transform.position = new Vector3(0, 1000, 0);
+        BigExplosion.Get().transform.position = new Vector3(0, 1000, 0);
     }
 
     private void RestartPositions()
@@ -213,7 +213,7 @@ public class DunkyAnimation : Singleton<DunkyAnimation>, Kernel.INewGame, Kernel
         smashed = false;
 
         // Challenges marked invisible hide the body sprite; the wings stay shown.
-        spriteRenderer.enabled = Singleton<Kernel>.i.IsEndless() || !Singleton<Kernel>.i.GetChallenge().invisible;
+        spriteRenderer.enabled = Kernel.i.IsEndless() || !Kernel.i.GetChallenge().invisible;
     }
 
     public void OnContinue()
@@ -274,7 +274,7 @@ public class DunkyAnimation : Singleton<DunkyAnimation>, Kernel.INewGame, Kernel
 
         onFire.Play(true);
 
-        Singleton<GameCamera>.i.Shake(.01f, 40f, 0.02f);
+        GameCamera.i.Shake(.01f, 40f, 0.02f);
     }
 
     public void StopFire()

@@ -50,8 +50,8 @@ public class NightModeButton : MonoBehaviour
                 nightModeButton.Off.enabled = true;
             }
 
-            Singleton<GameCamera>.i.SetNightMode(false);
-            Singleton<CustomAnalytics>.i.NightModeActive(false);
+            GameCamera.i.SetNightMode(false);
+            CustomAnalytics.i.NightModeActive(false);
         }
         else
         {
@@ -63,8 +63,8 @@ public class NightModeButton : MonoBehaviour
                 nightModeButton.Off.enabled = false;
             }
 
-            Singleton<GameCamera>.i.SetNightMode(true);
-            Singleton<CustomAnalytics>.i.NightModeActive(true);
+            GameCamera.i.SetNightMode(true);
+            CustomAnalytics.i.NightModeActive(true);
         }
         // Saved at once so the next session's first button reads the new state.
         PlayerPrefs.Save();

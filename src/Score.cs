@@ -42,7 +42,7 @@ public class Score
 		this.localScore = score;
 		PlayerPrefs.SetInt(name, localScore);
 
-		Singleton<GameCenter>.i.OnScoreChanged(name, localScore, false);
+		GameCenter.i.OnScoreChanged(name, localScore, false);
 		Report();
 	}
 
@@ -59,7 +59,7 @@ public class Score
 		if (localScore <= this.localScore)
 			return;
 		this.localScore = localScore;
-		Singleton<GameCenter>.i.OnScoreChanged(name, localScore, true);
+		GameCenter.i.OnScoreChanged(name, localScore, true);
 	}
 
 	public void LoadFromLeaderboard()
@@ -85,7 +85,7 @@ public class Score
 		{
 			localScore = scoreValue;
 			PlayerPrefs.SetInt(name, localScore);
-			Singleton<GameCenter>.i.OnScoreChanged(name, localScore, true);
+			GameCenter.i.OnScoreChanged(name, localScore, true);
 		}
 		else if (scoreValue < localScore)
 			Report();

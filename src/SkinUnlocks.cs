@@ -82,15 +82,15 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
         // applies the queued flag later.
         try
         {
-            Multiton<Skin>.Get(skinName).Unlock(alreadyHad);
+            Skin.Get(skinName).Unlock(alreadyHad);
 
             // UnlockSkin calls back into CheckTotalSkinUnlocked, so each unlock can chain into the
             // total-count skins.
             CheckTotalSkinUnlocked(alreadyHad);
 
-            if (Singleton<MainMenuPage>.i.IsVisible())
+            if (MainMenuPage.i.IsVisible())
             {
-                Singleton<MainMenuPage>.i.Show();
+                MainMenuPage.i.Show();
             }
         }
         catch
@@ -136,9 +136,9 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
     {
         // On startup every unlock is rebuilt from saved stats with alreadyHad true, so skins the
         // player earned earlier come back as already owned.
-        CheckGamesPlayed(Singleton<Stats>.i.GetGamesPlayed(), true);
-        CheckChallengesPlayed(Singleton<Stats>.i.GetChallengesPlayed(), true);
-        CheckHoopsPassedInEndless(Singleton<Stats>.i.GetTotalHoopsInEndless(), true);
+        CheckGamesPlayed(Stats.i.GetGamesPlayed(), true);
+        CheckChallengesPlayed(Stats.i.GetChallengesPlayed(), true);
+        CheckHoopsPassedInEndless(Stats.i.GetTotalHoopsInEndless(), true);
         CheckCompletedChallenges(Challenge.GetCompleteAmount(), true);
         CheckMirrorCompletedChallenges(Challenge.GetMirrorCompleteAmount(), true);
         CheckDayStreak();
@@ -158,19 +158,19 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
         {
             return;
         }
-        else if (Singleton<Kernel>.i.IsEndless())
+        else if (Kernel.i.IsEndless())
         {
-            CheckGamesPlayed(Singleton<Stats>.i.GetGamesPlayed(), false);
-            CheckChallengesPlayed(Singleton<Stats>.i.GetChallengesPlayed(), false);
-            CheckHoopsPassedInEndless(Singleton<Stats>.i.GetTotalHoopsInEndless(), false);
-            CheckTotalSwishes(Singleton<Stats>.i.GetTotalSwishes(), false);
-            CheckGameSwishes(Singleton<Stats>.i.GetLastSwishes(), false);
+            CheckGamesPlayed(Stats.i.GetGamesPlayed(), false);
+            CheckChallengesPlayed(Stats.i.GetChallengesPlayed(), false);
+            CheckHoopsPassedInEndless(Stats.i.GetTotalHoopsInEndless(), false);
+            CheckTotalSwishes(Stats.i.GetTotalSwishes(), false);
+            CheckGameSwishes(Stats.i.GetLastSwishes(), false);
 
             CheckSkinPlays(Skin.SkinType.Ball);
             CheckSkinPlays(Skin.SkinType.Wing);
             CheckSkinPlays(Skin.SkinType.Hoop);
 
-            CheckLastNonSwishHoopStreak(Singleton<Stats>.i.GetLastHighestNonSwishStreak());
+            CheckLastNonSwishHoopStreak(Stats.i.GetLastHighestNonSwishStreak());
         }
         else if (type == Kernel.GameOverType.Success)
         {
@@ -178,11 +178,11 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
             CheckMirrorCompletedChallenges(Challenge.GetMirrorCompleteAmount(), false);
             // Endless is tested first, so challenge completion and failure are only handled
             // outside endless mode.
-            ChallengeComplete(Singleton<Kernel>.i.GetChallenge().name);
+            ChallengeComplete(Kernel.i.GetChallenge().name);
 
             // If a challenge is completed with same swishes with the Rainbow Wing
-            if (Singleton<Kernel>.i.GetChallenge().name == "19" &&
-                Singleton<Kernel>.i.GetChallenge().GetHoopCount() == Singleton<Stats>.i.GetLastSwishes())
+            if (Kernel.i.GetChallenge().name == "19" &&
+                Kernel.i.GetChallenge().GetHoopCount() == Stats.i.GetLastSwishes())
             {
                 UnlockSkin("wingRainbow", false);
             }
@@ -193,7 +193,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
         }
 
         // These last three checks run for every final game over, whatever the mode or result.
-        CheckSecondChances(Singleton<Stats>.i.GetSecondChances());
+        CheckSecondChances(Stats.i.GetSecondChances());
         CheckDayStreak();
         CheckTimeOfYear();
     }
@@ -410,11 +410,11 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
         // Vector2.Angle is unsigned (0 to 180), so turning back and forth adds up as much as
         // turning one way. Rotation builds up in every state; OnGameStarted and OnContinue reset
         // it.
-        totalRotation += Vector2.Angle(lastRotation, Singleton<Dunky>.i.transform.right);
-        lastRotation = Singleton<Dunky>.i.transform.right;
+        totalRotation += Vector2.Angle(lastRotation, Dunky.i.transform.right);
+        lastRotation = Dunky.i.transform.right;
 
         // Only the pizza timer and the lowest height are limited to active play.
-        if (Singleton<Kernel>.i.GetState() != Kernel.State.Play)
+        if (Kernel.i.GetState() != Kernel.State.Play)
         {
             return;
         }
@@ -432,7 +432,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
     public void OnGameStarted()
     {
         totalRotation = 0f;
-        lastRotation = Singleton<Dunky>.i.transform.right;
+        lastRotation = Dunky.i.transform.right;
         pizzaTimer = 0f;
         // Starting at 0 means only dips below y = 0 are recorded.
         minHeight = 0f;
@@ -445,7 +445,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
     {
         lastWasContinue = true;
         totalRotation = 0f;
-        lastRotation = Singleton<Dunky>.i.transform.right;
+        lastRotation = Dunky.i.transform.right;
     }
 
     /// <summary>
@@ -454,7 +454,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
     /// <param name="swish">If set to <c>true</c> swish.</param>
     public void OnHoopPassed(int swish)
     {
-        if (!Singleton<Kernel>.i.IsEndless())
+        if (!Kernel.i.IsEndless())
         {
             return;
         }
@@ -476,12 +476,12 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
     /// </summary>
     private void CheckDeltaRotationSinceLastHoop()
     {
-        if (!Singleton<Kernel>.i.IsEndless())
+        if (!Kernel.i.IsEndless())
         {
             return;
         }
 
-        Singleton<Stats>.i.CheckHighestRotationBetweenHoops(Mathf.FloorToInt(totalRotation));
+        Stats.i.CheckHighestRotationBetweenHoops(Mathf.FloorToInt(totalRotation));
         // 1800 degrees between two hoops means five full turns.
         if (totalRotation >= (360 * 5))
         {
@@ -520,19 +520,19 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
         {
             // The Locked state check keeps the nested calls made by UnlockSkin from unlocking the
             // same skin again.
-            if (skinCount >= 15 && Multiton<Skin>.Get("beachball").GetState() == Skin.State.Locked)
+            if (skinCount >= 15 && Skin.Get("beachball").GetState() == Skin.State.Locked)
             {
                 UnlockSkin("beachball", alreadyHad);
             }
-            if (skinCount >= 25 && Multiton<Skin>.Get("hoopBlueBack").GetState() == Skin.State.Locked)
+            if (skinCount >= 25 && Skin.Get("hoopBlueBack").GetState() == Skin.State.Locked)
             {
                 UnlockSkin("hoopBlueBack", alreadyHad);
             }
-            if (skinMysteryCount >= 2 && Multiton<Skin>.Get("hoopBlackBack").GetState() == Skin.State.Locked)
+            if (skinMysteryCount >= 2 && Skin.Get("hoopBlackBack").GetState() == Skin.State.Locked)
             {
                 UnlockSkin("hoopBlackBack", alreadyHad);
             }
-            if (skinCount >= 30 && Multiton<Skin>.Get("hoopSmileBack").GetState() == Skin.State.Locked)
+            if (skinCount >= 30 && Skin.Get("hoopSmileBack").GetState() == Skin.State.Locked)
             {
                 UnlockSkin("hoopSmileBack", alreadyHad);
             }
@@ -636,7 +636,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
     /// </summary>
     public void WatchVideo()
     {
-        if (!Singleton<Ads>.i.HasRewardedVideo())
+        if (!Ads.i.HasRewardedVideo())
         {
             MobileNativeAlert.ShowOneButtonAlert(
                 LanguageParser.GetTraduction("Video loading failed"),
@@ -646,7 +646,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
             return;
         }
         // VideoWatched runs as the reward callback, only once a rewarded video is available.
-        Singleton<Ads>.i.ShowRewardedVideo(VideoWatched);
+        Ads.i.ShowRewardedVideo(VideoWatched);
     }
 
     /// <summary>
@@ -656,11 +656,11 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
     {
         // The skin shown on the how-to-unlock page decides what the ad pays for: tennis unlocks at
         // once, any other skin counts toward the yellow hoop.
-        if (Singleton<SkinHowToUnlockPage>.i.GetCurrentSkin().Name == "tennis")
+        if (SkinHowToUnlockPage.i.GetCurrentSkin().Name == "tennis")
         {
-            Singleton<SkinHowToUnlockPage>.i.Hide();
+            SkinHowToUnlockPage.i.Hide();
             UnlockSkin("tennis", false);
-            Singleton<SkinsPage>.i.Show();
+            SkinsPage.i.Show();
         }
         else//yellow
         {
@@ -671,13 +671,13 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
             // progress.
             if (yellowHoopAdsWatched >= 5)
             {
-                Singleton<SkinHowToUnlockPage>.i.Hide();
+                SkinHowToUnlockPage.i.Hide();
                 UnlockSkin("hoopYellowBack", false);
-                Singleton<SkinsPage>.i.Show();
+                SkinsPage.i.Show();
             }
             else
             {
-                Singleton<SkinHowToUnlockPage>.i.Refresh();
+                SkinHowToUnlockPage.i.Refresh();
             }
         }
     }
@@ -760,9 +760,9 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
     /// </summary>
     private void CheckDunkyHeight()
     {
-        if (Singleton<Dunky>.i.transform.position.y < minHeight)
+        if (Dunky.i.transform.position.y < minHeight)
         {
-            minHeight = Singleton<Dunky>.i.transform.position.y;
+            minHeight = Dunky.i.transform.position.y;
         }
     }
 
@@ -863,7 +863,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
             PlayerPrefs.Save();
         }
 
-        if (Singleton<Kernel>.i.IsEndless() && bounces >= 5)
+        if (Kernel.i.IsEndless() && bounces >= 5)
         {
             UnlockSkin("wingOrange", false);
         }
@@ -1015,7 +1015,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
             string[] success = PlayerPrefs.GetString("Challenges Success With Rainbow Hoop", string.Empty).Split('|');
             // Loaded lazily once, with room for twice the challenge count. The save is a list of
             // 0-based indexes joined by '|'.
-            successWithRainbowBall = new bool[Multiton<Challenge>.GetCount() * 2];
+            successWithRainbowBall = new bool[Challenge.GetCount() * 2];
 
             if (success != null && success.Length > 0)
             {
@@ -1046,7 +1046,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
         }
 
         // Unlocks once the set slots equal the number of challenges.
-        if (count == Multiton<Challenge>.GetCount())
+        if (count == Challenge.GetCount())
         {
             UnlockSkin("hoopRainbowBack", false);
         }

@@ -17,7 +17,7 @@ public class SkinsMenuButton : Page<MainMenuPage>.Element
         int newSkinCount = 0;
 
         // New counts as both unlocked and new; relies on states above Locked meaning unlocked.
-        foreach (var skin in Multiton<Skin>.Enumerate())
+        foreach (var skin in Skin.Enumerate())
         {
             ++skinCount;
             if (skin.GetState() == Skin.State.New)

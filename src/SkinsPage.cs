@@ -55,14 +55,14 @@ public class SkinsPage : SubpagePage<SkinsPage>
 
     private void Refresh()
     {
-        foreach (Skin skin in Multiton<Skin>.Enumerate())
+        foreach (Skin skin in Skin.Enumerate())
             if (skin.GetSkinType().ToString() == current)
                 skin.See();
 
         for (int i = 0; i < tabs.Length; ++i)
         {
             int newSkins = 0;
-            foreach (Skin skin in Multiton<Skin>.Enumerate())
+            foreach (Skin skin in Skin.Enumerate())
                 if (skin.GetSkinType().ToString() == subpages[i].name && skin.GetState() == Skin.State.New)
                     newSkins++;
             tabs[i].SetNew(newSkins);

@@ -217,7 +217,7 @@ public class Stats : Singleton<Stats>, Kernel.ILoadProgression, Kernel.INewGame,
         currentTimePlayed = Time.time;
 
         // Add one to times played
-        if (Singleton<Kernel>.i.IsEndless())
+        if (Kernel.i.IsEndless())
         {
             gamesPlayed++;
             // The count is saved here but written to disk only by a later PlayerPrefs.Save call.
@@ -235,7 +235,7 @@ public class Stats : Singleton<Stats>, Kernel.ILoadProgression, Kernel.INewGame,
         totalHoopsPassed++;
         hoopsPassed++;
 
-        if (Singleton<Kernel>.i.IsEndless())
+        if (Kernel.i.IsEndless())
             totalHoopsInEndless++;
         
         // Only a swish value above 1 counts as a swish; 0 or 1 breaks the swish streak.
@@ -271,7 +271,7 @@ public class Stats : Singleton<Stats>, Kernel.ILoadProgression, Kernel.INewGame,
         PlayerPrefs.SetInt("Total Hoops Passed", totalHoopsPassed);
         // The endless total is saved only after endless games, though OnHoopPassed raises it only
         // in endless mode anyway.
-        if (Singleton<Kernel>.i.IsEndless())
+        if (Kernel.i.IsEndless())
             PlayerPrefs.SetInt("Total Hoops In Endless", totalHoopsInEndless);
 
         // Save the total amount of swishes made

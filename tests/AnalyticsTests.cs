@@ -27,7 +27,7 @@ public class AnalyticsTests
         Assert.Equal(2, events.Count(e => e == "design AB Test:Night Mode (1.4):Game Finished:Control"));
         Assert.Equal("event 2_games_played", Tenjin.Events.Last());
 
-        Kernel.i.PlayChallenge(Multiton<Challenge>.Get("Challenge 1"));
+        Kernel.i.PlayChallenge(Challenge.Get("Challenge 1"));
         Kernel.i.StartGame();
         Kernel.i.GameOver(Kernel.GameOverType.Success);
         Assert.Equal(new[] { "progression Start Challenge 1", "design First Time:Challenge" }, events.SkipWhile(e => !e.Contains("Start Challenge")).Take(2));

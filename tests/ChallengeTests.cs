@@ -38,8 +38,8 @@ public class ChallengeTests
         Assert.True(Session.Shown("ChallengeDescription"));
         Assert.Equal("RETRY", Session.Text("PlayChallengeLabel"));
         Assert.Equal("1 / 102", Session.Text("Amount"));
-        Assert.True(Multiton<Challenge>.Get("Challenge 1").IsComplete());
-        Assert.False(Multiton<Challenge>.Get("Challenge 1").IsMirrorComplete());
+        Assert.True(Challenge.Get("Challenge 1").IsComplete());
+        Assert.False(Challenge.Get("Challenge 1").IsMirrorComplete());
     }
 
     private static void CompletedAfterRestart(string prefs)
@@ -82,7 +82,7 @@ public class ChallengeTests
         Assert.True(GameCamera.i.GetCamera().projectionMatrix[0, 0] < 0);
         PlayThrough(session);
         session.Do("wait 3.5");
-        Challenge challenge = Multiton<Challenge>.Get("Challenge 1");
+        Challenge challenge = Challenge.Get("Challenge 1");
         Assert.True(challenge.IsMirrorComplete());
         Assert.False(challenge.IsComplete());
         Assert.Equal("1 / 102", Session.Text("Amount"));

@@ -88,7 +88,7 @@ public class RuleTests
         Assert.Equal(35, last.GetScore());
     }
 
-    private static bool Unlocked(string skin) => Multiton<Skin>.Get(skin).GetState() > Skin.State.Locked;
+    private static bool Unlocked(string skin) => Skin.Get(skin).GetState() > Skin.State.Locked;
 
     [Fact]
     public void ScoreThresholdsUnlockEveryLowerTierAndFortyTwoIsExact() => Fresh.Run(ScoreTiers);
@@ -102,14 +102,14 @@ public class RuleTests
         SkinUnlocks.i.CheckScore(160, false);
         Assert.True(new[] { "bowling", "baseball", "football" }.All(Unlocked));
         SkinUnlocks.i.CheckHighestSwishStreak(15, true);
-        Assert.Equal(Skin.State.Unlocked, Multiton<Skin>.Get("white").GetState());
+        Assert.Equal(Skin.State.Unlocked, Skin.Get("white").GetState());
         Assert.False(Unlocked("wingRed"));
     }
 
     /// <summary>Plays a challenge and completes it, as its finish line does.</summary>
     private static void CompleteChallenge(string id)
     {
-        Kernel.i.PlayChallenge(Multiton<Challenge>.Get("Challenge " + id));
+        Kernel.i.PlayChallenge(Challenge.Get("Challenge " + id));
         Kernel.i.StartGame();
         Kernel.i.GameOver(Kernel.GameOverType.Success);
         Kernel.i.BackToMenu();
@@ -161,14 +161,14 @@ public class RuleTests
     private static void Parser()
     {
         new Session();
-        Challenge second = Multiton<Challenge>.Get("Challenge 2"), third = Multiton<Challenge>.Get("Challenge 3");
+        Challenge second = Challenge.Get("Challenge 2"), third = Challenge.Get("Challenge 3");
         Assert.Equal((Challenge.Condition.Equal, 1), (second.testCondition, second.swishAmount));
         Assert.Equal((Challenge.Condition.Greater, 1), (third.testCondition, third.swishAmount));
         Assert.True(second.hasContinue && !third.hasContinue);
         Assert.Equal(Challenge.MirrorMode.Vertical, third.mirror);
-        Assert.Equal(Challenge.MirrorMode.Both, Multiton<Challenge>.Get("Challenge 6").mirror);
+        Assert.Equal(Challenge.MirrorMode.Both, Challenge.Get("Challenge 6").mirror);
         Assert.Equal(Challenge.MirrorMode.None, second.mirror);
-        Assert.True(third.pixel && third.narrow && Multiton<Challenge>.Get("Challenge 4").invisible);
+        Assert.True(third.pixel && third.narrow && Challenge.Get("Challenge 4").invisible);
         Assert.Equal((3.5f, -28f, 11f, 0.9f), (second.defaultScrollSpeed, second.defaultGravity, second.defaultFlapForce, second.defaultTimeScale));
         Assert.Equal("Challenge 3", third.saveID);
         Assert.Equal(new[] { "wtf", "static", "static" }, third.hoops.Select(h => h.type));
@@ -184,18 +184,18 @@ public class RuleTests
     {
         new Session();
         // Two hoops, exactly one swish.
-        Challenge equal = Multiton<Challenge>.Get("Challenge 2");
+        Challenge equal = Challenge.Get("Challenge 2");
         Assert.False(equal.CannotWinCondition(1, 0));
         Assert.False(equal.CannotWinCondition(0, 1));
         Assert.True(equal.CannotWinCondition(2, 0));
         Assert.True(equal.CannotWinCondition(0, 2));
         // Three hoops, more than one swish.
-        Challenge greater = Multiton<Challenge>.Get("Challenge 3");
+        Challenge greater = Challenge.Get("Challenge 3");
         Assert.False(greater.CannotWinCondition(0, 1));
         Assert.True(greater.CannotWinCondition(0, 2));
         Assert.False(greater.CannotWinCondition(3, 0));
         // No condition: any result wins.
-        Assert.False(Multiton<Challenge>.Get("Challenge 1").CannotWinCondition(0, 3));
+        Assert.False(Challenge.Get("Challenge 1").CannotWinCondition(0, 3));
     }
 
     [Fact]

@@ -23,7 +23,7 @@ public class SkinTests
         Color before = FeverColor();
         session.Do("click Skins", "click green");
         Assert.Equal("green", Dunky.i.GetComponent<SpriteRenderer>().sprite.name);
-        Assert.Equal(Multiton<Skin>.Get("green").GetColor().g, FeverColor().g);
+        Assert.Equal(Skin.Get("green").GetColor().g, FeverColor().g);
         Assert.NotEqual(before, FeverColor());
         session.Do("quit");
         PlayerPrefs.Save();
@@ -34,7 +34,7 @@ public class SkinTests
         new Session(prefs);
         Assert.Equal("green", Skin.GetSelected(Skin.SkinType.Ball).Name);
         Assert.Equal("green", Dunky.i.GetComponent<SpriteRenderer>().sprite.name);
-        Assert.Equal(Multiton<Skin>.Get("green").GetColor().g, FeverColor().g);
+        Assert.Equal(Skin.Get("green").GetColor().g, FeverColor().g);
     }
 
     [Fact]
@@ -47,12 +47,12 @@ public class SkinTests
         for (int hoop = 0; hoop < 3; hoop++) Assert.True(session.PassHoop());
         session.Crash();
         session.Do("click NoThanks", "wait 0.1");
-        Assert.Equal(Skin.State.New, Multiton<Skin>.Get("yellow").GetState());
+        Assert.Equal(Skin.State.New, Skin.Get("yellow").GetState());
         Assert.Equal("1", Session.Text("NewCount"));
         session.Do("click Skins");
         Assert.Equal("1", Session.Child(GameObject.Find("BallTab").transform, "PinCount").GetComponent<UnityEngine.UI.Text>().text);
         session.Do("click BallTab");
-        Assert.Equal(Skin.State.Unlocked, Multiton<Skin>.Get("yellow").GetState());
+        Assert.Equal(Skin.State.Unlocked, Skin.Get("yellow").GetState());
         session.Do("click CloseSkins");
         Assert.False(GameObject.Find("NewPin").GetComponent<UnityEngine.UI.Image>().enabled);
     }
@@ -68,7 +68,7 @@ public class SkinTests
         PlayerPrefs.SetInt("Total Hoops In Endless", 999);
         PlayerPrefs.Save();
         new Session(prefs);
-        Assert.Equal(Skin.State.Locked, Multiton<Skin>.Get("poolball").GetState());
+        Assert.Equal(Skin.State.Locked, Skin.Get("poolball").GetState());
     }
 
     [Fact]
@@ -94,7 +94,7 @@ public class SkinTests
     {
         var session = new Session();
         session.Do("wait 0.1", "click Skins", "click tennis", "click WatchVideo", "wait 0.2");
-        Assert.True(Multiton<Skin>.Get("tennis").GetState() > Skin.State.Locked);
+        Assert.True(Skin.Get("tennis").GetState() > Skin.State.Locked);
         Assert.False(Session.Shown("HowToUnlock"));
 
         session.Do("click HoopTab", "click hoopYellowBack");
@@ -104,9 +104,9 @@ public class SkinTests
             session.Do("click WatchVideo", "wait 0.2");
             Assert.Equal(video + " / 5", Session.Text("UnlockProgress"));
         }
-        Assert.Equal(Skin.State.Locked, Multiton<Skin>.Get("hoopYellowBack").GetState());
+        Assert.Equal(Skin.State.Locked, Skin.Get("hoopYellowBack").GetState());
         session.Do("click WatchVideo", "wait 0.2");
-        Assert.True(Multiton<Skin>.Get("hoopYellowBack").GetState() > Skin.State.Locked);
+        Assert.True(Skin.Get("hoopYellowBack").GetState() > Skin.State.Locked);
         Assert.True(Session.Shown("Skins"));
 
         // Other skins have no video to watch.
@@ -123,6 +123,6 @@ public class SkinTests
         var session = new Session();
         session.Do("wait 0.5", "click Skins", "click tennis", "click WatchVideo");
         Assert.Equal("Video loading failed", MobileNativeAlert.Open.Single().Title);
-        Assert.Equal(Skin.State.Locked, Multiton<Skin>.Get("tennis").GetState());
+        Assert.Equal(Skin.State.Locked, Skin.Get("tennis").GetState());
     }
 }
