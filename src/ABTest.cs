@@ -26,7 +26,7 @@ public static class ABTest
 	{
 		// LoadGroup always leaves the group at None, so the analytics object is created on the
 		// first call only. Later calls see None rather than Unassigned and skip this.
-		if ((int)myGroup == (int)Group.Unassigned && !LoadGroup())
+		if (myGroup == Group.Unassigned && !LoadGroup())
 		{
 			InstantiateAnalyticsObjects();
 		}

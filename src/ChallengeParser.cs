@@ -43,7 +43,6 @@ public static class ChallengeParser
     #region Private Methods.
     private static void BuildChallenges(XmlNode document)
     {
-        List<Challenge> maps = new List<Challenge>();
         int count = 0;
         
         foreach(XmlNode node in document.ChildNodes)
@@ -98,7 +97,7 @@ public static class ChallengeParser
                     case "continue":
                         // Only the exact lowercase string "true" counts as true; "True" or "1"
                         // give false.
-                        challenge.hasContinue = variable.Attributes["value"].Value == "true" ? true : false;
+                        challenge.hasContinue = variable.Attributes["value"].Value == "true";
                         break;
                         
                     case "winSwishes":
@@ -116,22 +115,22 @@ public static class ChallengeParser
                         challenge.swishAmount = int.Parse(value.Substring(1));
                         break;
                     case "pixel":
-                        challenge.pixel = variable.Attributes["value"].Value == "true" ? true : false;
+                        challenge.pixel = variable.Attributes["value"].Value == "true";
                         break;
                     case "narrow":
-                        challenge.narrow = variable.Attributes["value"].Value == "true" ? true : false;
+                        challenge.narrow = variable.Attributes["value"].Value == "true";
                         break;
                         
                     case "gravityCentered":
-                        challenge.gravityCentered = variable.Attributes["value"].Value == "true" ? true : false;
+                        challenge.gravityCentered = variable.Attributes["value"].Value == "true";
                         break;
                         
                     case "flapCentered":
-                        challenge.flapCentered = variable.Attributes["value"].Value == "true" ? true : false;
+                        challenge.flapCentered = variable.Attributes["value"].Value == "true";
                         break;
                         
                     case "invisible":
-                        challenge.invisible = variable.Attributes["value"].Value == "true" ? true : false;
+                        challenge.invisible = variable.Attributes["value"].Value == "true";
                         break;
                         
                     case "mirror":
@@ -169,7 +168,6 @@ public static class ChallengeParser
                 }
             }
             
-            maps.Add(challenge);
             // LoadCompleted runs only after every child element has been applied.
             challenge.LoadCompleted();
         }
@@ -222,7 +220,7 @@ public static class ChallengeParser
                     break;
                     
                 case "fromRight":
-                    hoop.fromRight = var.Attributes["value"].Value == "true" ? true : false;
+                    hoop.fromRight = var.Attributes["value"].Value == "true";
                     break;
                     
                 case "scrollSpeed":

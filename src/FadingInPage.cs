@@ -2,10 +2,6 @@ using UnityEngine;
 
 public abstract class FadingInPage<T> : Page<T> where T : FadingInPage<T>
 {
-	protected FadingInPage()
-	{
-	}
-
 	protected override void Awake()
 	{
 		base.Awake();

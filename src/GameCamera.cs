@@ -39,11 +39,6 @@ public class GameCamera : Singleton<GameCamera>, Kernel.INewGame, Kernel.IGameOv
     // Night mode
     private Color baseColor;
 
-    public GameCamera()
-    {
-
-    }
-
     public Camera GetCamera()
     {
         return thisCamera;

@@ -139,8 +139,7 @@ public class Kernel : Singleton<Kernel>
         
         for(int i = 0 ; i < attributes.Length ; ++i)
         {
-            object attribute = attributes[i];
-            Priority priority = attribute as Priority;
+            Priority priority = attributes[i] as Priority;
             
             if(priority != null)
                 return priority.GetPriority();

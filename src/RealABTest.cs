@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Has no fields or logic; only the empty constructor.
+/// Has no fields or logic.
 /// </summary>
 public class RealABTest : MonoBehaviour
 {
-    public RealABTest() { }
 }

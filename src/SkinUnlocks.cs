@@ -695,8 +695,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
         {
             return 0;
         }
-        string[] skins = skinsPlay.Split('|');
-        return skins.Length;
+        return skinsPlay.Split('|').Length;
     }
 
     /// <summary>
