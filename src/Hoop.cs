@@ -14,7 +14,7 @@ public abstract class Hoop<T> : RecyclableMonoBehaviour<T>, IHoop where T : Hoop
     private const float RIM_OFFSET = 1.25f;
     private const float RIM_RADIUS = 0.15f;
     private const float MAX_RANDOM_ANGLE = 30f;
-    private const float TRIGGER_OFFSET = 3f;
+    protected const float TRIGGER_OFFSET = 3f;
 
     [SerializeField]
     protected Transform hoop;

@@ -63,8 +63,9 @@ public abstract class MovingHoop<T> : Hoop<T> where T : MovingHoop<T> {
 		// The line is 2*bound + 1 long: with bound 2 that is 5, covering the travel plus half a
 		// unit on each end.
 		line.transform.localScale = new Vector3(line.transform.localScale.x, bound * 2 + 1, line.transform.localScale.z);
-		// Trigger offset is 3 + max(2, (bound + .5) * |sin z|), with z in degrees turned to radians.
-		trigger.localPosition = new Vector3(3f + (Mathf.Max(2f, (bound + .5f) * Mathf.Abs(Mathf.Sin(line.transform.eulerAngles.z * Mathf.Deg2Rad)))), 0f, 0f);
+		// Trigger offset is TRIGGER_OFFSET + max(2, (bound + .5) * |sin z|), with z in degrees turned
+		// to radians.
+		trigger.localPosition = new Vector3(TRIGGER_OFFSET + (Mathf.Max(2f, (bound + .5f) * Mathf.Abs(Mathf.Sin(line.transform.eulerAngles.z * Mathf.Deg2Rad)))), 0f, 0f);
 
 		factor = Random.value > .5f ? Parameters.SampleParameter("Moving Hoop Speed") : -Parameters.SampleParameter("Moving Hoop Speed");
 		SetStartPosition(Random.value * 2f - 1f);
@@ -101,9 +102,9 @@ public abstract class MovingHoop<T> : Hoop<T> where T : MovingHoop<T> {
 		line.transform.localScale = new Vector3(line.transform.localScale.x, bound * 2 + 1, line.transform.localScale.z);
 		if (abstractHoop.fromRight) {
 			// For hoops entered from the right, the trigger is mirrored to the negative side.
-			trigger.localPosition = new Vector3(-3f - (Mathf.Max(2f, (bound + .5f) * Mathf.Abs(Mathf.Sin(line.transform.eulerAngles.z * Mathf.Deg2Rad)))), 0f, 0f);
+			trigger.localPosition = new Vector3(-TRIGGER_OFFSET - (Mathf.Max(2f, (bound + .5f) * Mathf.Abs(Mathf.Sin(line.transform.eulerAngles.z * Mathf.Deg2Rad)))), 0f, 0f);
 		} else {
-			trigger.localPosition = new Vector3(3f + (Mathf.Max(2f, (bound + .5f) * Mathf.Abs(Mathf.Sin(line.transform.eulerAngles.z * Mathf.Deg2Rad)))), 0f, 0f);
+			trigger.localPosition = new Vector3(TRIGGER_OFFSET + (Mathf.Max(2f, (bound + .5f) * Mathf.Abs(Mathf.Sin(line.transform.eulerAngles.z * Mathf.Deg2Rad)))), 0f, 0f);
 		}
 
 		if (abstractHoop.startDirection == "random") {

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class SkinHowToUnlockPage : FadingInPage<SkinHowToUnlockPage>
 {
-    private const int YELLOW_HOOP_ADS = 5;
+    public const int YELLOW_HOOP_ADS = 5;
 
     [SerializeField]
     private Text title;

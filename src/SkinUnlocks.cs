@@ -669,7 +669,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
 
             // The fifth ad unlocks the yellow hoop. Until then the page is refreshed to show
             // progress.
-            if (yellowHoopAdsWatched >= 5)
+            if (yellowHoopAdsWatched >= SkinHowToUnlockPage.YELLOW_HOOP_ADS)
             {
                 SkinHowToUnlockPage.i.Hide();
                 UnlockSkin("hoopYellowBack", false);
