@@ -58,10 +58,10 @@ public class AppVersion : MonoBehaviour
             PlayerPrefs.DeleteAll();
         
         //Access menu.
-        CanvasGroup caller = GameObject.Find("ButtonsPage").GetComponent<CanvasGroup>();
-        caller.alpha = 1;
-        caller.interactable = true;
-        caller.blocksRaycasts = true;
+        CanvasGroup buttonsPage = GameObject.Find("ButtonsPage").GetComponent<CanvasGroup>();
+        buttonsPage.alpha = 1;
+        buttonsPage.interactable = true;
+        buttonsPage.blocksRaycasts = true;
     }
     
     public void SelectScene(int mode)

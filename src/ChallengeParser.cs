@@ -27,10 +27,10 @@ public static class ChallengeParser
         
         // The resource must exist and be a text asset, or the cast yields null and reading its
         // text throws.
-        TextAsset array = Resources.Load("challenges") as TextAsset;
+        TextAsset asset = Resources.Load("challenges") as TextAsset;
         
         XmlDocument doc = new XmlDocument();
-        doc.LoadXml(array.text);
+        doc.LoadXml(asset.text);
         
         // Only the first child of the document is walked, so the challenges must sit under that
         // node. An XML declaration placed first would be taken as that node instead.
@@ -183,63 +183,63 @@ public static class ChallengeParser
         
         hoop.type = node.Attributes["value"].Value;
         
-        foreach(XmlNode var in node.ChildNodes)
+        foreach(XmlNode variable in node.ChildNodes)
         {
-            switch(var.Name)
+            switch(variable.Name)
             {
                 case "height":
-                    hoop.height = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
+                    hoop.height = float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "angle":
-                    hoop.angle = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
+                    hoop.angle = float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "width":
-                    hoop.width = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
+                    hoop.width = float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "speed":
-                    hoop.speed = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
+                    hoop.speed = float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "distance":
-                    hoop.distance = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
+                    hoop.distance = float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "bound":
-                    hoop.bound = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
+                    hoop.bound = float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "startPosition":
-                    hoop.startPosition = float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture);
+                    hoop.startPosition = float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture);
                     break;
                     
                 case "startDirection":
-                    hoop.startDirection = var.Attributes["value"].Value;
+                    hoop.startDirection = variable.Attributes["value"].Value;
                     break;
                     
                 case "fromRight":
-                    hoop.fromRight = var.Attributes["value"].Value == "true";
+                    hoop.fromRight = variable.Attributes["value"].Value == "true";
                     break;
                     
                 case "scrollSpeed":
                     // These four children do not set hoop fields. Each becomes a property change
                     // carried as a trigger on the hoop, and each element adds its own trigger even
                     // if repeated.
-                    hoop.AddTrigger(new ChallengeVolatileProperty("scrollSpeed", float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture)));
+                    hoop.AddTrigger(new ChallengeVolatileProperty("scrollSpeed", float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture)));
                     break;
                     
                 case "gravity":
-                    hoop.AddTrigger(new ChallengeVolatileProperty("gravity", float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture)));
+                    hoop.AddTrigger(new ChallengeVolatileProperty("gravity", float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture)));
                     break;
                     
                 case "flapForce":
-                    hoop.AddTrigger(new ChallengeVolatileProperty("flapForce", float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture)));
+                    hoop.AddTrigger(new ChallengeVolatileProperty("flapForce", float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture)));
                     break;
                     
                 case "timeScale":
-                    hoop.AddTrigger(new ChallengeVolatileProperty("timeScale", float.Parse(var.Attributes["value"].Value, CultureInfo.InvariantCulture)));
+                    hoop.AddTrigger(new ChallengeVolatileProperty("timeScale", float.Parse(variable.Attributes["value"].Value, CultureInfo.InvariantCulture)));
                     break;
             }
         }

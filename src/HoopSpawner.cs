@@ -113,7 +113,7 @@ public class HoopSpawner : Singleton<HoopSpawner>, Kernel.INewGame, Kernel.IPass
 
 		// True until the first hoop is actually created, so an entry with an unknown type never
 		// becomes the active hoop.
-		bool firstWasSpawned = true;
+		bool noneSpawnedYet = true;
 		for (int i = 0; i < challenge.hoops.Count; i++) {
 			// Distance is relative to the previous hoop, while height is an absolute y.
 			transform.position = new Vector3(transform.position.x + challenge.hoops[i].distance, challenge.hoops[i].height, transform.position.z);
@@ -144,10 +144,10 @@ public class HoopSpawner : Singleton<HoopSpawner>, Kernel.INewGame, Kernel.IPass
 				hoop.SetPosition(transform.position);
 				ChainHoop(hoop);
 
-				if (firstWasSpawned) {
+				if (noneSpawnedYet) {
 					currentHoop = latestHoop;
 					currentHoop.Activate();
-					firstWasSpawned = false;
+					noneSpawnedYet = false;
 				}
 			}
 		}

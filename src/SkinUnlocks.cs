@@ -551,9 +551,9 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
         // Day of year minus the last saved day: 1 means the last play was yesterday, 0 means today
         // again and leaves the streak as is, more than 1 resets it. A negative difference, as at a
         // year rollover, also leaves the streak unchanged.
-        int today = DateTime.Now.DayOfYear;
-        today -= PlayerPrefs.GetInt("Day", 0);
-        if (today == 1)
+        int daysSinceLastCheck = DateTime.Now.DayOfYear;
+        daysSinceLastCheck -= PlayerPrefs.GetInt("Day", 0);
+        if (daysSinceLastCheck == 1)
         {
             // Play yesterday, today, tomorrow...
             int dayStreak = PlayerPrefs.GetInt("Day Streak", 1);
@@ -579,7 +579,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
                     break;
             }
         }
-        else if (today > 1)
+        else if (daysSinceLastCheck > 1)
         {
             // Does not play yesterday, but today
             PlayerPrefs.SetInt("Day Streak", 1);
@@ -957,21 +957,21 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
     private void ChallengesInARow(string id)
     {
         // Non-numeric challenge names are ignored for both the rainbow and the in-a-row tracking.
-        int Id = -1;
-        if (!int.TryParse(id, out Id))
+        int number = -1;
+        if (!int.TryParse(id, out number))
             { return; }
 
         // Runs before the id filter below, so every numeric challenge counts toward the rainbow
         // hoop.
-        CheckRainbowHoop(Id);
+        CheckRainbowHoop(number);
 
         // Only ids up to 17 count. A repeat of an id already in the set adds nothing.
-        if (Id > 17 || completedInARow.Contains(Id))
+        if (number > 17 || completedInARow.Contains(number))
             { return; }
 
         // The set lives only in memory and is cleared by ChallengeFailed, so the run of challenges
         // does not outlast a failure or an app restart.
-        completedInARow.Add(Id);
+        completedInARow.Add(number);
 
         // Uses >= so a run equal to the record also rewrites it.
         if (completedInARow.Count >= PlayerPrefs.GetInt("Best Easy Challenges In A Row", 0))

@@ -8,7 +8,7 @@ public class SubpageButton : MonoBehaviour
     /// <summary>
     /// Buttons are grouped by parent page; selecting one disables every other button in its group.
     /// </summary>
-    private static Dictionary<ISubpagePage, HashSet<SubpageButton>> subpages = new Dictionary<ISubpagePage, HashSet<SubpageButton>>();
+    private static Dictionary<ISubpagePage, HashSet<SubpageButton>> groups = new Dictionary<ISubpagePage, HashSet<SubpageButton>>();
 
     /* PROPERTIES */
     private Button button;
@@ -31,11 +31,11 @@ public class SubpageButton : MonoBehaviour
 
         // parentPage needs an ISubpagePage component; the lookup result is the group key.
         iParentPage = parentPage.GetComponent<ISubpagePage>();
-        if(!subpages.ContainsKey(iParentPage))
+        if(!groups.ContainsKey(iParentPage))
         {
-            subpages.Add(iParentPage, new HashSet<SubpageButton>());
+            groups.Add(iParentPage, new HashSet<SubpageButton>());
         }
-        subpages[iParentPage].Add(this);
+        groups[iParentPage].Add(this);
     }
 
     void Start()
@@ -50,10 +50,10 @@ public class SubpageButton : MonoBehaviour
 
     public void Select()
     {
-        foreach (var sPage in subpages[iParentPage])
+        foreach (var subpageButton in groups[iParentPage])
         {
-            if (sPage == this) sPage.Enable();
-            else sPage.Disable();
+            if (subpageButton == this) subpageButton.Enable();
+            else subpageButton.Disable();
         }
 
         // newPinCount must be set whenever newPin is.

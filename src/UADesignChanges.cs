@@ -11,7 +11,7 @@ public class UADesignChanges : MonoBehaviour {
 
 	[SerializeField] private Negative negative;
 	[SerializeField] private Canvas canvas;
-	private int loopDesigns;
+	private int designIndex;
 
 	[SerializeField] private Image[] blackYellowBall;
 	[SerializeField] private Image[] blackYellowWing;
@@ -97,20 +97,20 @@ public class UADesignChanges : MonoBehaviour {
 			return;
 		}
 
-		loopDesigns++;
-		if (loopDesigns > 2) {
-			loopDesigns = 0;
+		designIndex++;
+		if (designIndex > 2) {
+			designIndex = 0;
 		}
 
 		// Step 1 is the inverted look; the canvas is switched to camera space only for that step,
 		// and overlay is used otherwise.
-		negative.enabled = loopDesigns == 1;
-		canvas.renderMode = loopDesigns == 1 ? RenderMode.ScreenSpaceCamera : RenderMode.ScreenSpaceOverlay;
+		negative.enabled = designIndex == 1;
+		canvas.renderMode = designIndex == 1 ? RenderMode.ScreenSpaceCamera : RenderMode.ScreenSpaceOverlay;
 
 		// Step 1 changes nothing here, so leaving step 2 always passes through step 0 to restore.
-		if (loopDesigns == 2) {
+		if (designIndex == 2) {
 			EnableBlackAndYellowDesign();
-		} else if (loopDesigns == 0) {
+		} else if (designIndex == 0) {
 			DisableBlackAndYellowDesign();
 		}
 	}
