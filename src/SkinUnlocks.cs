@@ -551,8 +551,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
         // Day of year minus the last saved day: 1 means the last play was yesterday, 0 means today
         // again and leaves the streak as is, more than 1 resets it. A negative difference, as at a
         // year rollover, also leaves the streak unchanged.
-        int daysSinceLastCheck = DateTime.Now.DayOfYear;
-        daysSinceLastCheck -= PlayerPrefs.GetInt("Day", 0);
+        int daysSinceLastCheck = DateTime.Now.DayOfYear - PlayerPrefs.GetInt("Day", 0);
         if (daysSinceLastCheck == 1)
         {
             // Play yesterday, today, tomorrow...
