@@ -7,8 +7,6 @@ using UnityEngine.UI;
 /// </summary>
 public class SkinHowToUnlockPage : FadingInPage<SkinHowToUnlockPage>
 {
-    public const int YELLOW_HOOP_ADS = 5;
-
     [SerializeField]
     private Text title;
 
@@ -47,7 +45,7 @@ public class SkinHowToUnlockPage : FadingInPage<SkinHowToUnlockPage>
         title.text = skin.Name;
         watchVideo.SetActive(skin.Name == "tennis" || skin.Name == "hoopYellowBack");
         progress.text = skin.Name == "hoopYellowBack"
-            ? SkinUnlocks.i.GetAdsWatchedForYellowHoop() + " / " + YELLOW_HOOP_ADS
+            ? SkinUnlocks.i.GetAdsWatchedForYellowHoop() + " / " + SkinUnlocks.YELLOW_HOOP_ADS
             : "";
     }
 }

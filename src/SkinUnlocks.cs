@@ -12,6 +12,11 @@ using EasyMobile;
 public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStartGame, Kernel.IPassHoop, Kernel.IGameOver, Kernel.IContinue, Kernel.IBackToMenu
 {
     /// <summary>
+    /// Rewarded videos watched that unlock the yellow hoop.
+    /// </summary>
+    public const int YELLOW_HOOP_ADS = 5;
+
+    /// <summary>
     /// The last game was a continue.
     /// </summary>
     private bool lastWasContinue;
@@ -668,7 +673,7 @@ public class SkinUnlocks : Singleton<SkinUnlocks>, Kernel.INewGame, Kernel.IStar
 
             // The fifth ad unlocks the yellow hoop. Until then the page is refreshed to show
             // progress.
-            if (yellowHoopAdsWatched >= SkinHowToUnlockPage.YELLOW_HOOP_ADS)
+            if (yellowHoopAdsWatched >= YELLOW_HOOP_ADS)
             {
                 SkinHowToUnlockPage.i.Hide();
                 UnlockSkin("hoopYellowBack", false);
